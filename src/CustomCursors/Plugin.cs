@@ -30,7 +30,7 @@ namespace CustomCursors
 
             Logger.LogInfo($"Plugin {MyPluginInfo.PLUGIN_GUID} is loaded!");
 
-            var harmony = new Harmony("dorvarix.plugin.CustomCursors");
+            var harmony = new Harmony(MyPluginInfo.PLUGIN_GUID);
             // PatchAll applies every [HarmonyPatch] class in this assembly, here the PixelCursor
             // and OptionsMenuVideo Awake postfixes.
             harmony.PatchAll();
