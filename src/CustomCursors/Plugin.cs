@@ -282,9 +282,9 @@ namespace CustomCursors
                     }
 
                     horizontalSelectComponent.SetOptions(cursorOptions);
-                    horizontalSelectComponent.SetIdx(PixelCursorAwakePatch.currentIndex != null ? (int)PixelCursorAwakePatch.currentIndex : 0);
+                    horizontalSelectComponent.SetIdx(PixelCursorAwakePatch.currentIndex ?? 0);
                     // Applied when the selector loses focus, not on each arrow press.
-                    horizontalSelectComponent.OnDeselectCallback += (Action<object, EventArgs>)valueChanged;
+                    horizontalSelectComponent.OnDeselectCallback += valueChanged;
                 }
                 else
                 {
@@ -297,7 +297,7 @@ namespace CustomCursors
             }
         }
 
-        private static void valueChanged(object sender, System.EventArgs e)
+        private static void valueChanged(object sender, EventArgs e)
         {
             // The selector index is the list index, which holds because the labels were built in
             // list order.
